@@ -12,7 +12,7 @@ public class CursorInteractableMB : MonoBehaviour
     protected List<Collider2D> interactionColliders = new List<Collider2D>();
     protected bool interactionCollidersHovered()
     {
-        Vector2 mousePos = Mouse.current.position.ReadValue();
+        Vector2 mousePos = UnityEngine.InputSystem.Mouse.current.position.ReadValue();
         Vector2 mouseWorldPos = Camera.main.ScreenToWorldPoint(mousePos);
         foreach (Collider2D collider in interactionColliders)
         {

@@ -104,8 +104,8 @@ public class GridCursor : CursorInteractableMB
         Vector2 mousePos = mouseInput.Mouse.MousePosition.ReadValue<Vector2>();
         Vector2 mouseWorldPos = Camera.main.ScreenToWorldPoint(mousePos);
         Vector3Int mouseGridPos = groundMap.WorldToCell(mouseWorldPos);
-        bool leftClick = Mouse.current.leftButton.wasPressedThisFrame;
-        bool rightClick = Mouse.current.rightButton.wasPressedThisFrame;
+        bool leftClick = UnityEngine.InputSystem.Mouse.current.leftButton.wasPressedThisFrame;
+        bool rightClick = UnityEngine.InputSystem.Mouse.current.rightButton.wasPressedThisFrame;
         CursorType currentCursorType = CursorType.Arrow;
         transform.position = mouseWorldPos;
         
