@@ -98,6 +98,8 @@ public static class Program
             screen.AppendLine("player cell: " + at + (player.falling ? " (falling)" : ""));
             screen.AppendLine("work mode: " + (GridCursor.workMode ? "on" : "off") + "; holding a stone: " + (player.hasBlock ? "yes" : "no"));
         }
+        GameObject peter = GameObject.Find("Peter");
+        if (peter != null) screen.AppendLine("Peter at " + peter.transform.position);
         GameObject cursor = GameObject.Find("Cursor");
         if (cursor != null)
         {

@@ -410,14 +410,14 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Sums the distances between listed path points; fewer than 3 points gives 0.
+    /// Sums the distances between listed path points, every step included; fewer than 2 points gives 0.
     /// </summary>
     private float getTotalPathLength()
     {
         float total = 0.0f;
         List<Vector3Int> pathPoints = pathfinder.GetPathPointList();
         
-        for(int i = 0; i+2 < pathPoints.Count; i++)
+        for(int i = 0; i+1 < pathPoints.Count; i++)
         {
 
             total += (pathPoints[i + 1] - pathPoints[i]).magnitude;

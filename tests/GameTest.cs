@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Tilemaps;
 using Xunit;
@@ -29,6 +31,13 @@ public abstract class GameTest
     {
         foreach (string command in commands) Assert.Null(Program.Run(command));
     }
+
+    /// <summary>The world point at the centre of a cell, as the commands take it.</summary>
+    protected static string At(int x, int y) => string.Format(CultureInfo.InvariantCulture, "{0} {1}", x + 0.5f, y + 0.5f);
+
+    protected static string Cursor => GameObject.Find("Cursor").GetComponent<SpriteRenderer>().sprite.name;
+
+    protected static AudioSource Footsteps => UnityEngine.Object.FindObjectsOfType<AudioSource>().Single(a => a.clip != null && a.clip.name == "footsteps");
 
     protected static PlayerController Player => PlayerController.Instance;
 
