@@ -70,8 +70,8 @@ public static class Program
 
     /// <summary>
     /// The screen stand-in: the map around the player (. water, # ground, O obelisk, 1 and 2 stacked
-    /// stones, : domain, @ player), then the game's state, every active Text and every Animator's
-    /// last trigger.
+    /// stones, : domain, @ player), then the game's state, every active Text, every Animator's last
+    /// trigger and every sound playing.
     /// </summary>
     public static string Show()
     {
@@ -111,6 +111,8 @@ public static class Program
             screen.AppendLine("text " + text.name + ": " + text.text);
         foreach (Animator animator in Object.FindObjectsOfType<Animator>().Where(a => a.lastTrigger != null))
             screen.AppendLine("animator " + animator.name + ": " + animator.lastTrigger);
+        foreach (AudioSource source in Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying))
+            screen.AppendLine("playing " + source.clip.name + " at volume " + source.volume.ToString("0.00", CultureInfo.InvariantCulture));
         return screen.ToString();
     }
 }

@@ -40,6 +40,8 @@ public class GameController : MonoBehaviour
     {
         // Static flag is reset here since it survives scene reloads.
         gameOver = false;
+        // The obelisks of a scene before a reload are destroyed; only this scene's register again.
+        ObeliskManager.AllObelisks.Clear();
         gameOverScreen.SetActive(false);
 
         // IDs start at 1 and follow scan order.

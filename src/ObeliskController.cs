@@ -121,6 +121,8 @@ public class ObeliskController : CursorInteractableMB
                     // equals the number of blocks taken minus the number returned.
                     playerDebt -= 1;
                     PlayerController.Instance.MakePayment(this.obID);
+                    // A payment that clears the delinquency opens the domain again.
+                    BlockDomainToggle(this.obID, !checkAgreement(this.obID));
                     PlayerController.Instance.toggleUIBlock();
                     PlayerController.Instance.audioSource.PlayOneShot(PlayerController.Instance.stonePutSound);
                 }
