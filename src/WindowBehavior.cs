@@ -20,6 +20,7 @@ public class WindowBehavior : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
     void Start()
     {
         rectTransform = GetComponent<RectTransform>();
+        GUIController.Register(this);
 
 
     }
