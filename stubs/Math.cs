@@ -39,7 +39,6 @@ namespace UnityEngine
     public struct Vector2Int
     {
         public int x, y;
-        public Vector2Int(int x, int y) { this.x = x; this.y = y; }
     }
 
     public struct Vector3Int : IEquatable<Vector3Int>

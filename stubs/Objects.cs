@@ -166,8 +166,6 @@ namespace UnityEngine
         Transform parentTransform;
         List<Transform> children = new List<Transform>();
 
-        public Vector3 localPosition { get => localPos; set => localPos = value; }
-
         public Vector3 position
         {
             get => parentTransform == null ? localPos : parentTransform.position + localPos;

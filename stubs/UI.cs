@@ -45,12 +45,12 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag }
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp }
 
     public class UIBehaviour : MonoBehaviour { }
 
     /// <summary>Passes each pointer event it receives on to its entries of that type.</summary>
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, IDragHandler
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler
     {
         public class TriggerEvent : UnityEvent<BaseEventData> { }
 
@@ -72,8 +72,6 @@ namespace UnityEngine.EventSystems
         public void OnPointerExit(PointerEventData eventData) => Execute(EventTriggerType.PointerExit, eventData);
         public void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
         public void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
-        public void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
-        public void OnDrag(PointerEventData eventData) => Execute(EventTriggerType.Drag, eventData);
     }
 }
 

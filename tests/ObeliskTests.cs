@@ -151,7 +151,6 @@ public class ObeliskTests : GameTest
     {
         StartGame(Island);
         AudioSource hum = Obelisk.obAudio;
-        Assert.False(hum.isPlaying);
         Player.transform.position = Obelisk.transform.position + new Vector3(5, 0, 0);
         Run("wait 0.02");
         Assert.Equal(0.5f, hum.volume, 3);
@@ -159,6 +158,9 @@ public class ObeliskTests : GameTest
         Player.transform.position = Obelisk.transform.position + new Vector3(1, 1, 0);
         Run("wait 0.02");
         Assert.Equal(1f, hum.volume);
+        Player.transform.position = Obelisk.transform.position + new Vector3(9, 0, 0);
+        Run("wait 0.02");
+        Assert.False(hum.isPlaying);
     }
 
     [Fact]
