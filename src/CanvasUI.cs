@@ -20,6 +20,8 @@ public class CanvasUI : CursorInteractableMB
 
     [SerializeField] Image workingButton = null;
 
+    bool workingButtonHeld = false;
+
     void Awake()
     {
         // Registered in Awake so the cursor knows about it before any Start runs.
@@ -32,10 +34,12 @@ public class CanvasUI : CursorInteractableMB
     {
         workingButton.gameObject.GetOrAddComponent<EventTrigger>().AddEntry(EventTriggerType.PointerDown, e =>
         {
+            workingButtonHeld = true;
             workingButton.sprite = workingModeBtnPressedSprite;
         });
         workingButton.gameObject.GetOrAddComponent<EventTrigger>().AddEntry(EventTriggerType.PointerUp, e => {
             // Toggle fires on pointer up; pointer down only shows the pressed sprite.
+            workingButtonHeld = false;
             GridCursor.workMode = !GridCursor.workMode;
             refreshWorkingButtonVisuals();
         });
@@ -97,7 +101,7 @@ public class CanvasUI : CursorInteractableMB
                 allHovered.RemoveAt(i);
         }
 
-        // Refreshed each frame, which also overwrites the pressed sprite once released.
-        refreshWorkingButtonVisuals();
+        // Refreshed each frame once released, so the pressed sprite shows while the button is held.
+        if (!workingButtonHeld) refreshWorkingButtonVisuals();
     }
 }

@@ -16,10 +16,10 @@ public class CursorInteractableMB : MonoBehaviour
         Vector2 mouseWorldPos = Camera.main.ScreenToWorldPoint(mousePos);
         foreach (Collider2D collider in interactionColliders)
         {
-            // A null entry ends the search, so colliders listed after it are never tested.
+            // A null entry is passed over, so colliders listed after it are still tested.
             if (collider == null)
             {
-                return false;
+                continue;
             }
             if (collider.OverlapPoint(mouseWorldPos))
             {

@@ -49,11 +49,11 @@ public class GameController : MonoBehaviour
 
         defaultPattern = domainPatterns[0];
 
-        // Scans from -size to size-1 on each axis, a range wider than the map size so cells left
-        // of or below the origin are covered.
-        for (int x = -groundMap.size.x; x < groundMap.size.x; x++)
+        // Scans from -size, or the origin if lower, to size-1, or the map's far edge if higher, on
+        // each axis, a range wider than the map size so cells left of or below the origin are covered.
+        for (int x = Math.Min(-groundMap.size.x, groundMap.origin.x); x < Math.Max(groundMap.size.x, groundMap.origin.x + groundMap.size.x); x++)
         {
-            for (int y = -groundMap.size.y; y < groundMap.size.y; y++)
+            for (int y = Math.Min(-groundMap.size.y, groundMap.origin.y); y < Math.Max(groundMap.size.y, groundMap.origin.y + groundMap.size.y); y++)
             {
                 // Only z is kept from origin; x and y come from the loop.
                 Vector3Int currentCoords = groundMap.origin;

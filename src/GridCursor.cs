@@ -34,7 +34,8 @@ public class GridCursor : CursorInteractableMB
     public static bool workMode = false;
     public static bool OverridingWalk { get; private set; }
     /// <summary>
-    /// Static list, so it is not cleared by a scene reload and keeps entries for destroyed objects.
+    /// Static list, so it is not cleared by a scene reload; destroyed entries are dropped when the
+    /// next interactable registers.
     /// </summary>
     private static List<CursorInteractableMB> AllInteractables = new List<CursorInteractableMB>();
     public enum CursorType
@@ -291,6 +292,7 @@ public class GridCursor : CursorInteractableMB
     }
     public static void RegisterInteractable(CursorInteractableMB ci)
     {
+        AllInteractables.RemoveAll(registered => registered == null);
         AllInteractables.Add(ci);
     }
 }

@@ -15,6 +15,7 @@ public class Peter : MonoBehaviour
 
     private float speed = 5f;
     private bool isStationary = true;
+    private bool clicked;
 
     // Use this for initialization
     void Start()
@@ -33,10 +34,17 @@ public class Peter : MonoBehaviour
     }
 
     // Update is called once per frame
+    void Update()
+    {
+        // Kept for the next physics step, since a frame may run none and the click lasts one frame.
+        if (Input.GetMouseButtonDown(0)) clicked = true;
+    }
+
     void FixedUpdate()
     {
-        if (Input.GetMouseButtonDown(0))
+        if (clicked)
         {
+            clicked = false;
             Vector3 mpos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             mpos.z = 0.0f;
             path.CreatePath(transform.position, mpos, useDiagonal, true, 0);

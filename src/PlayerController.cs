@@ -204,7 +204,7 @@ public class PlayerController : MonoBehaviour
     /// <summary>
     /// Only the top stone can be taken: a level-2 stone refuses with nopeSound. With a level-1
     /// stone, removing it frees the nav tile. With none, the ground tile itself is taken and the
-    /// resulting hole is marked blocked. Nothing happens while already holding a stone.
+    /// resulting hole is marked blocked. Nothing happens on a hole or while already holding a stone.
     /// </summary>
     public void getBlock(Vector3Int gridPosition)               // called for picking up a block
     {
@@ -227,7 +227,7 @@ public class PlayerController : MonoBehaviour
                     toggleUIBlock();                                                // togle block flag in inventory
 
                 }
-                else
+                else if (groundMap.HasTile(gridPosition))
                 {                                                               //if no block on stack level 1
                     groundMap.SetTile(gridPosition, null);                          // remove block from tile
                     audioSource.PlayOneShot(stoneGetSound);                         // play the sound of avatar picking up block  

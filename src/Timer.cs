@@ -44,12 +44,13 @@ public class Timer : MonoBehaviour
             // Event Call Tick
             if(tickTime <= 0.0f)
             {
+                tickTime += 1;
                 Debug.Log("Timer Tick Event");
                 TimerTickEvent.Invoke();
             }
 
             // Event Call Cycle
-            if (minutes <= 0.0f && seconds <= 0.0f)
+            if (cycleTime <= 0.0f)
             {
 
                 cycleTime = startingTime; // make time loop

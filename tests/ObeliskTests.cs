@@ -52,6 +52,8 @@ public class ObeliskTests : GameTest
         Assert.Equal(1, domain.GetComponent<DomainBehavior>().obeliskID);
         Assert.True(domain.GetComponent<Tilemap>().HasTile(new Vector3Int(-9, 0, 1)));
         Assert.Equal("shadow", Map("Overlays").GetTile<Tile>(new Vector3Int(-9, 0, 1)).name);
+        StartGame(".........", "......#O#", "......#P#");
+        Assert.Equal(new Vector3Int(3, 0, 0), ObeliskManager.GetByID(1).obCoords);
     }
 
     [Fact]
@@ -133,8 +135,9 @@ public class ObeliskTests : GameTest
         StartGame(Island);
         Assert.Equal("0 : 59", Text("TimerText"));
         AcceptAgreement();
+        Assert.Equal(5, output.ToString().Split("Timer Tick Event").Length - 1);
         Run("space", "click " + At(6, 1), "click " + At(-4, 2), "space");
-        Run("wait 56");
+        Run("wait 57");
         GameObject bill = Assert.Single(Object.FindObjectsOfType<BillBehavior>()).gameObject;
         Assert.Contains(Obelisk.obName, bill.transform.Find("BillText").GetComponent<Text>().text);
         Assert.Contains("sound: bill", output.ToString());
@@ -142,7 +145,7 @@ public class ObeliskTests : GameTest
         Assert.True(Blocked(-3, 0));
         Run("ui Bill(Clone) click");
         Assert.False(PlayerController.inputLock);
-        Run("space", "click " + At(6, 1), "click " + At(-4, 2));
+        Run("space", "click " + At(6, -1), "click " + At(-4, 2));
         Assert.False(Blocked(-3, 0));
     }
 

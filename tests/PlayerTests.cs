@@ -105,7 +105,7 @@ public class PlayerTests : GameTest
         StartGame(Island);
         Map("Stacks").SetTile(new Vector3Int(-2, 0, 1), Scenes.Asset<Tile>("stone"));
         Map("Stacks").SetTile(new Vector3Int(-2, 0, 2), Scenes.Asset<Tile>("stone"));
-        Run("space", "click " + At(-2, 0));
+        Run("space", "click " + At(-2, 0), "click " + At(0, -2));
         Assert.False(Player.hasBlock);
         Assert.True(Map("Stacks").HasTile(new Vector3Int(-2, 0, 2)));
         Run("click " + At(0, 0), "click " + At(-1, -1), "click " + At(-1, -2));
@@ -134,12 +134,14 @@ public class PlayerTests : GameTest
         Assert.Null(GameObject.Find("GameOverScreen"));
         Run("wait 3.1");
         Assert.NotNull(GameObject.Find("GameOverScreen"));
-        Run("click " + At(0, 0), "wait 0.1");
+        Run("ui WorkButton enter", "click " + At(0, 0), "wait 0.1");
         Assert.NotSame(first, Player);
         Assert.False(Player.hasBlock);
         Assert.Equal(0, PlayerController.playerDebt);
         Assert.Null(GameObject.Find("GameOverScreen"));
         Assert.Equal(new Vector3Int(-1, -1, 0), PlayerCell);
+        Run("ui WorkButton exit", "space", "click " + At(1, 0), "wait 2");
+        Assert.Equal(new Vector3Int(1, 0, 0), PlayerCell);
     }
 
     [Fact]
