@@ -46,7 +46,7 @@ public class CanvasUI : CursorInteractableMB
         addHoverEvents(workingButton);
     }
 
-    public override bool hasInteractionThatOverridesWalkOrWalkAtCurrentMousePos(ref GridCursor.CursorType overrideCursorSprite)
+    public override bool hasInteractionThatOverridesWalkOrWorkAtCurrentMousePos(ref GridCursor.CursorType overrideCursorSprite)
     {
         // Any hovered element counts, so the cursor is blocked while over the button.
         return allHovered.Count > 0;

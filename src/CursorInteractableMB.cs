@@ -34,7 +34,7 @@ public class CursorInteractableMB : MonoBehaviour
     /// working. A returned icon type other than Null replaces the cursor icon even when returning
     /// false.
     /// </summary>
-    public virtual bool hasInteractionThatOverridesWalkOrWalkAtCurrentMousePos(ref GridCursor.CursorType overrideCursorSprite)
+    public virtual bool hasInteractionThatOverridesWalkOrWorkAtCurrentMousePos(ref GridCursor.CursorType overrideCursorSprite)
     {
         
         overrideCursorSprite = GridCursor.CursorType.Null;

@@ -124,7 +124,7 @@ public class GridCursor : CursorInteractableMB
         {
             // First iteration: interactable behavior
             CursorType overrideCursorSprite = CursorType.Null;
-            if (ci.hasInteractionThatOverridesWalkOrWalkAtCurrentMousePos(ref overrideCursorSprite))
+            if (ci.hasInteractionThatOverridesWalkOrWorkAtCurrentMousePos(ref overrideCursorSprite))
             {
                 interactableWithCursorOnIt = ci;
                 OverridingWalk = true;

@@ -104,7 +104,7 @@ public class NeighborBehavior : CursorInteractableMB
         falling = true;
     }
 
-    public override bool hasInteractionThatOverridesWalkOrWalkAtCurrentMousePos(ref GridCursor.CursorType overrideCursorSprite)
+    public override bool hasInteractionThatOverridesWalkOrWorkAtCurrentMousePos(ref GridCursor.CursorType overrideCursorSprite)
     {
         // Clicks go to this neighbor only outside work mode; in work mode the tile under it is
         // used for stone work.

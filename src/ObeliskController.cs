@@ -50,7 +50,7 @@ public class ObeliskController : CursorInteractableMB
         return col != null && col.OverlapPoint(mousePos);
     }
 
-    public override bool hasInteractionThatOverridesWalkOrWalkAtCurrentMousePos(ref GridCursor.CursorType overrideCursorSprite)
+    public override bool hasInteractionThatOverridesWalkOrWorkAtCurrentMousePos(ref GridCursor.CursorType overrideCursorSprite)
     {
         if (isMouseHovered())
         {
@@ -93,7 +93,7 @@ public class ObeliskController : CursorInteractableMB
         bool isObeliskOwned = PlayerController.Instance.agreements.Contains(this.obID);
 
         GridCursor.CursorType overrideCursorSprite = GridCursor.CursorType.Null;
-        if (hasInteractionThatOverridesWalkOrWalkAtCurrentMousePos(ref overrideCursorSprite))
+        if (hasInteractionThatOverridesWalkOrWorkAtCurrentMousePos(ref overrideCursorSprite))
         {
             if (walkingInNonAgreedObeliskZone())
             {
