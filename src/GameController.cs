@@ -162,7 +162,7 @@ public class GameController : MonoBehaviour
 
         string obeliskName = firstHalf + middleHalf + lastHalf;
 
-        return obeliskName; ;
+        return obeliskName;
     }
 
     /// <summary>

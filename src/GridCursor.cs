@@ -90,7 +90,7 @@ public class GridCursor : CursorInteractableMB
         // after replacing it.
         spriteRenderer.sprite = cursorSpritesOrdered[(int)cursorType];
         // Only Arrow hides the icon.
-        spriteRenderer.enabled = !(cursorType == 0);
+        spriteRenderer.enabled = !(cursorType == CursorType.Arrow);
     }
 
     private void hardRestartGame()

@@ -617,7 +617,7 @@ public class PlayerController : MonoBehaviour
 
                         
                         
-                        rb.velocity = (Vector3)nextPoint - transform.position;  // move from curent position to new location
+                        rb.velocity = nextPoint - transform.position;           // move from curent position to new location
                                                                                 // steps should be equal sizes: so normalize the velocity
                         rb.velocity = rb.velocity.normalized;
                         rb.velocity *= movementSpeed;                           // speed up or down
