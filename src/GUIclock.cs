@@ -28,7 +28,6 @@ public class GUIclock : MonoBehaviour
             hour12 = 12;
         string hour = LeadingZero(hour12); //12-hour
         string minute = LeadingZero(time.Minute);
-        string second = LeadingZero(time.Second);
         clockText.text = hour + ":" + minute;
     }
 

@@ -116,7 +116,6 @@ public class GridCursor : CursorInteractableMB
         // Reset every frame; it is set again only if some interactable claims the current mouse
         // position.
         GridCursor.OverridingWalk = false;
-        bool hasPotentialInteractable = false;
         bool blockedWork = false;
         // When several interactables claim the mouse, the last one in registration order wins both
         // the click target and the icon.
@@ -215,7 +214,6 @@ public class GridCursor : CursorInteractableMB
                       }
                     else
                     {
-                        Tile groundTile = groundMap.GetTile<Tile>(mouseGridPos);
                         // Grabbing checks layer z = 2, so a stone with another on top of it shows
                         // the blocked icon.
                         Vector3Int aboveMousePos3 = new Vector3Int(mouseGridPos.x, mouseGridPos.y, 2);

@@ -107,7 +107,6 @@ public class ObeliskController : CursorInteractableMB
                     playerObject.GetComponent<PlayerController>().ToggleInputLock();
                     letterObject.GetComponent<AgreementBehavior>().WriteAgreement(this.obName, this.obHeight, this.obID);
                     letterAnimator.SetTrigger("letterIn");
-                    isObeliskOwned = true;
                 }
                 return;
             }
@@ -354,8 +353,6 @@ public class ObeliskController : CursorInteractableMB
             for (int h = 0; h <= oldShadowHeight; h++)
             {
                 Vector3Int shadowPos = new Vector3Int(thisOb.obCoords.x, thisOb.obCoords.y - h, 1);
-                Vector3Int shadowRootPos = new Vector3Int(thisOb.obCoords.x, thisOb.obCoords.y - h, 0);
-                ground = groundMap.GetTile<Tile>(shadowRootPos);
                 Debug.Log("Trying to delete a shadow");
                 overlayTilemap.SetTile(shadowPos, null);
             }
@@ -387,7 +384,6 @@ public class ObeliskController : CursorInteractableMB
                     Debug.Log("Trying to erase the old domain");
                     oldDomainCoords.x = x;
                     oldDomainCoords.y = y;
-                    Vector3Int oldDomainParentCoord = new Vector3Int(x,y,0);
                     obTilemap.SetTile(oldDomainCoords,null);
                     
                 }
@@ -443,16 +439,12 @@ public class ObeliskController : CursorInteractableMB
         int obHeight = thisOb.obHeight;
 
 
-        Vector3Int dCoords = obCoords;
-
         // This uses the same rounding as AddDomain but then shrinks by one, so the nav area is one
         // tile smaller on each side than the drawn domain: height 4 gives a drawn x-3..x+2 and a
         // blocked x-2..x+1.
         int newh = obHeight / 2;
 
         if (newh % 2 == 0) newh += 1;
-
-        dCoords.z = 1;
 
         newh -= 1;
 
@@ -462,8 +454,6 @@ public class ObeliskController : CursorInteractableMB
             for (int y = obCoords.y - newh; y < obCoords.y + newh; y++)
             {
                 Debug.Log("Trying to add a domain");
-                dCoords.x = x;
-                dCoords.y = y;
                 Vector3Int parentCoord = new Vector3Int(x, y, 0);
                 ground = groundMap.GetTile<Tile>(parentCoord);
                 if (ground != null)

@@ -437,8 +437,6 @@ public class PlayerController : MonoBehaviour
 
         Vector3Int mouseGridPosition = groundMap.WorldToCell(mouseWorldPosition);
 
-        DoodleAnimator anim = pivotObject.GetComponent<DoodleAnimator>();
-        
         // Walks only when input isn't locked, the clicked cell has ground, and GridCursor isn't
         // overriding the walk.
         if (!inputLock && groundMap.HasTile(mouseGridPosition) && GridCursor.OverridingWalk==false)
