@@ -41,10 +41,10 @@ public class NeighborBehavior : CursorInteractableMB
         Debug.Log("The neighbor thinks it's at location " + neighborGridPosition);
 
         // z is forced to 0 because ground tiles live on layer 0.
-        Vector3Int neighborGridPosition2 = new Vector3Int(neighborGridPosition.x, neighborGridPosition.y, 0);
+        Vector3Int groundPosition = new Vector3Int(neighborGridPosition.x, neighborGridPosition.y, 0);
         // The falling flag makes fall() run only once.
-        if (!groundMap.HasTile(neighborGridPosition2) && !falling) {
-            Debug.Log("There's no ground at location " + neighborGridPosition2);
+        if (!groundMap.HasTile(groundPosition) && !falling) {
+            Debug.Log("There's no ground at location " + groundPosition);
             fall();
         }
 

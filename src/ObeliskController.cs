@@ -528,17 +528,17 @@ public class ObeliskController : CursorInteractableMB
     // Growth Function
     private void GrowObelisk(Vector3Int coords, int height, int obeliskNumber)
     {
-        // Define the gradient tile position
-        Vector3Int gradientPosition = new Vector3Int(coords.x, coords.y, coords.z + 1);
+        // Define the base tile position
+        Vector3Int baseCoords = new Vector3Int(coords.x, coords.y, coords.z + 1);
 
         // Apply SetTile to its tilemap component
-        stacksMap.SetTile(gradientPosition, block);
+        stacksMap.SetTile(baseCoords, block);
 
         for (int h = 1; h <= height - 1; h++)
         {
-            Vector3Int statusCoords = new Vector3Int(coords.x, coords.y, h + 1);
+            Vector3Int pillarCoords = new Vector3Int(coords.x, coords.y, h + 1);
 
-            stacksMap.SetTile(statusCoords, stackBlock);
+            stacksMap.SetTile(pillarCoords, stackBlock);
         }
         var capStoneCoords = new Vector3Int(coords.x, coords.y, height + 1);
         stacksMap.SetTile(capStoneCoords, capStone);
